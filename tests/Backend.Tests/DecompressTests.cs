@@ -1,0 +1,28 @@
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using Xunit;
+
+namespace Backend.Tests
+{
+    public class DecompressTests
+    {
+        [Fact]
+        public void GzFileGivenByFullPathIsUnpackedBesideItAndDeleted()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            string archive = Path.Combine(folder, "notes.txt.gz");
+            using (GZipStream gzip = new GZipStream(File.Create(archive), CompressionMode.Compress))
+            using (StreamWriter writer = new StreamWriter(gzip))
+            {
+                writer.Write("first line\nsecond line\n");
+            }
+
+            Assembly.Load("LorbeRo.Installer.Decompress").EntryPoint.Invoke(null, new object[] { new[] { archive } });
+
+            Assert.Equal("first line\nsecond line\n", File.ReadAllText(Path.Combine(folder, "notes.txt")));
+            Assert.False(File.Exists(archive));
+        }
+    }
+}
