@@ -20,7 +20,6 @@ namespace SqlServer
             int port = int.Parse(args[0]);
             string folder = Path.GetFullPath(args[1]);
             Directory.CreateDirectory(folder);
-            new Session(null, folder).Create("master");
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("Listening on 127.0.0.1,{0}; databases in {1}", port, folder);
@@ -312,12 +311,15 @@ namespace SqlServer
             return Path.Combine(_folder, database + ".db");
         }
 
+        /// <summary>
+        /// master always exists; its file is made when a statement first runs on it.
+        /// </summary>
         private bool Exists(string database)
         {
-            return File.Exists(PathOf(database));
+            return database.Equals("master", StringComparison.OrdinalIgnoreCase) || File.Exists(PathOf(database));
         }
 
-        internal void Create(string database)
+        private void Create(string database)
         {
             using (SqliteConnection connection = Open(database))
             using (SqliteCommand command = connection.CreateCommand())
