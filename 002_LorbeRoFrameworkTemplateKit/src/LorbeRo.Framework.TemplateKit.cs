@@ -50,7 +50,7 @@ namespace LorbeRo.Framework.TemplateKit
         /// <summary>
         /// Visual Studio Projects pattern.
         /// </summary>
-        private const string PROJECT_PATTERN = @"(\w+\b\.\b(csproj|vbproj))";
+        private const string PROJECT_PATTERN = @"([^\\/]+\.(csproj|vbproj))$";
 
         /// <summary>
         /// MaxMind Data Store file name.

@@ -13,17 +13,17 @@ namespace LorbeRo.Installer.Decompress
 
                 if (File.Exists(path))
                 {
-                    // Extension match is exact and case-sensitive, so "a.GZ" or "a.tgz" is not
-                    // unpacked but is still deleted below.
-                    switch (Path.GetExtension(path))
+                    // Extension match ignores case, so "a.GZ" is unpacked too; any other file,
+                    // e.g. "a.tgz", is left as it is.
+                    switch (Path.GetExtension(path).ToLowerInvariant())
                     {
                         case ".gz":
                             GZipDecompress(path);
+                            // Runs after the unpack has closed its streams; if decompression throws,
+                            // this is skipped and the original stays.
+                            File.Delete(path);
                             break;
                     }
-                    // Runs after the unpack has closed its streams; if decompression throws, this
-                    // is skipped and the original stays.
-                    File.Delete(path);
                 }
             }
         }
@@ -34,7 +34,7 @@ namespace LorbeRo.Installer.Decompress
             {
                 // Path.Combine returns the second argument when it is rooted, so a rooted input
                 // yields e.g. "C:\x\a.txt" from "C:\x\a.txt.gz".
-                string dest = Path.Combine(Path.IsPathRooted(fileName) ? Path.GetFullPath(fileName) : System.AppDomain.CurrentDomain.BaseDirectory, fileName.Replace(".gz", ""));
+                string dest = Path.Combine(Path.IsPathRooted(fileName) ? Path.GetFullPath(fileName) : System.AppDomain.CurrentDomain.BaseDirectory, Path.ChangeExtension(fileName, null));
 
                 using (FileStream temp = File.Create(dest))
                 {

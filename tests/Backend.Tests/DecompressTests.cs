@@ -24,5 +24,28 @@ namespace Backend.Tests
             Assert.Equal("first line\nsecond line\n", File.ReadAllText(Path.Combine(folder, "notes.txt")));
             Assert.False(File.Exists(archive));
         }
+
+        [Fact]
+        public void UpperCaseGzIsUnpackedAndAnyOtherFileIsKept()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            string archive = Path.Combine(folder, "notes.txt.GZ");
+            using (GZipStream gzip = new GZipStream(File.Create(archive), CompressionMode.Compress))
+            using (StreamWriter writer = new StreamWriter(gzip))
+            {
+                writer.Write("first line\n");
+            }
+            string plain = Path.Combine(folder, "readme.txt");
+            File.WriteAllText(plain, "keep me");
+
+            MethodInfo main = Assembly.Load("LorbeRo.Installer.Decompress").EntryPoint;
+            main.Invoke(null, new object[] { new[] { archive } });
+            main.Invoke(null, new object[] { new[] { plain } });
+
+            Assert.Equal("first line\n", File.ReadAllText(Path.Combine(folder, "notes.txt")));
+            Assert.False(File.Exists(archive));
+            Assert.Equal("keep me", File.ReadAllText(plain));
+        }
     }
 }

@@ -20,8 +20,9 @@ namespace LorbeRo.Mobile.Profile.Sql
 
         /// <summary>
         /// Switch names are case-insensitive. "-S", "-D", "-U" and "-P" read the next argument as
-        /// their value. Tokens that match no switch, including those values, are skipped. The
-        /// database name defaults to "mobileprofile".
+        /// their value; given last, with no value, they leave it unset. Tokens that match no
+        /// switch, including those values, are skipped. The database name defaults to
+        /// "mobileprofile".
         /// </summary>
         internal SqlServices(string[] args)
         {
@@ -31,19 +32,19 @@ namespace LorbeRo.Mobile.Profile.Sql
                 switch (args[currArg].ToUpper())
                 {
                     case "-S":
-                        strServer = args[currArg + 1];
+                        strServer = (currArg + 1 < args.Length) ? args[currArg + 1] : null;
                         continue;
                     case "-D":
-                        strDatabase = args[currArg + 1];
+                        strDatabase = (currArg + 1 < args.Length) ? args[currArg + 1] : null;
                         continue;
                     case "-E":
                         useEnterpriseCred = true;
                         continue;
                     case "-U":
-                        strUserId = args[currArg + 1];
+                        strUserId = (currArg + 1 < args.Length) ? args[currArg + 1] : null;
                         continue;
                     case "-P":
-                        strPwd = args[currArg + 1];
+                        strPwd = (currArg + 1 < args.Length) ? args[currArg + 1] : null;
                         continue;
                     case "-R":
                         isInstall = false;
@@ -88,9 +89,9 @@ namespace LorbeRo.Mobile.Profile.Sql
         {
             try
             {
-                // A server is required. Credentials are checked only when Windows authentication
-                // is not requested.
-                if (string.IsNullOrEmpty(strServer))
+                // A server and a database name are required. Credentials are checked only when
+                // Windows authentication is not requested.
+                if (string.IsNullOrEmpty(strServer) || string.IsNullOrEmpty(strDatabase))
                 {
                     Console.WriteLine("Insufficient arguments specified");
                     Console.WriteLine(Resources.UTILITY_INFO);
