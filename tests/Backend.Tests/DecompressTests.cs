@@ -7,17 +7,23 @@ namespace Backend.Tests
 {
     public class DecompressTests
     {
+        private static string WriteGzip(string folder, string name, string text)
+        {
+            Directory.CreateDirectory(folder);
+            string archive = Path.Combine(folder, name);
+            using (GZipStream gzip = new GZipStream(File.Create(archive), CompressionMode.Compress))
+            using (StreamWriter writer = new StreamWriter(gzip))
+            {
+                writer.Write(text);
+            }
+            return archive;
+        }
+
         [Fact]
         public void GzFileGivenByFullPathIsUnpackedBesideItAndDeleted()
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            string archive = Path.Combine(folder, "notes.txt.gz");
-            using (GZipStream gzip = new GZipStream(File.Create(archive), CompressionMode.Compress))
-            using (StreamWriter writer = new StreamWriter(gzip))
-            {
-                writer.Write("first line\nsecond line\n");
-            }
+            string archive = WriteGzip(folder, "notes.txt.gz", "first line\nsecond line\n");
 
             Assembly.Load("LorbeRo.Installer.Decompress").EntryPoint.Invoke(null, new object[] { new[] { archive } });
 
@@ -29,13 +35,7 @@ namespace Backend.Tests
         public void UpperCaseGzIsUnpackedAndAnyOtherFileIsKept()
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            string archive = Path.Combine(folder, "notes.txt.GZ");
-            using (GZipStream gzip = new GZipStream(File.Create(archive), CompressionMode.Compress))
-            using (StreamWriter writer = new StreamWriter(gzip))
-            {
-                writer.Write("first line\n");
-            }
+            string archive = WriteGzip(folder, "notes.txt.GZ", "first line\n");
             string plain = Path.Combine(folder, "readme.txt");
             File.WriteAllText(plain, "keep me");
 
