@@ -150,12 +150,12 @@ namespace LorbeRo.Framework.TemplateKit
             string className = null;
 
             // Obtain class name
-            if ("{B5E9BD34-6D3E-4B5D-925E-8A43B79820B4}" == project.CodeModel.Language)
+            if (CodeModelLanguageConstants.vsCMLanguageCSharp == project.CodeModel.Language)
             {
                 // The page file is expected in the project root, next to the project file.
                 className = Path.Combine(newProjectPath, CS_LICENSED_MOBILEPAGE_CLASS_NAME);
             }
-            else if ("{B5E9BD33-6D3E-4B5D-925E-8A43B79820B4}" == project.CodeModel.Language)
+            else if (CodeModelLanguageConstants.vsCMLanguageVB == project.CodeModel.Language)
             {
                 className = Path.Combine(newProjectPath, VB_LICENSED_MOBILEPAGE_CLASS_NAME);
             }
