@@ -43,9 +43,9 @@ namespace LorbeRo.Framework.TemplateKit
         const string MANUFACTURER = "lordaVik.mobi";
 
         /// <summary>
-        /// Key containing the product install location.
+        /// Registry value holding the product install location.
         /// </summary>
-        const string REGISTRY_KEY_PATH = "InstalledPath";
+        const string REGISTRY_VALUE_NAME = "InstalledPath";
 
         /// <summary>
         /// Visual Studio Projects pattern.
@@ -122,9 +122,9 @@ namespace LorbeRo.Framework.TemplateKit
                     ProjectItem app_data = project.ProjectItems.Item("App_Data");
                     // The copy comes from the install folder and lands under the project's
                     // App_Data item, which must already exist in the project or Item throws.
-                    ProjectItem items = app_data.ProjectItems.AddFromFileCopy(Path.Combine(_installedPath, MAXMIND_FILE_NAME));
+                    ProjectItem dataFileItem = app_data.ProjectItems.AddFromFileCopy(Path.Combine(_installedPath, MAXMIND_FILE_NAME));
                     // Mark files as Content resource
-                    items.Properties.Item("ItemType").Value = "Content";
+                    dataFileItem.Properties.Item("ItemType").Value = "Content";
                 }
             }
 
@@ -195,7 +195,7 @@ namespace LorbeRo.Framework.TemplateKit
             {
                 // Get installation path
                 _installedPath = Registry.GetValue(
-                    @"HKEY_LOCAL_MACHINE\Software\" + MANUFACTURER, REGISTRY_KEY_PATH, "NOT_FOUND").ToString();
+                    @"HKEY_LOCAL_MACHINE\Software\" + MANUFACTURER, REGISTRY_VALUE_NAME, "NOT_FOUND").ToString();
             }
             catch (Exception)
             {
