@@ -9,7 +9,6 @@ namespace _ixmeTo.ToolBoxInstaller10
     using Microsoft.Win32;
     using System.Diagnostics;
     using System.Globalization;
-    using _ixmeTo.ToolBoxInstaller10;
 
     /// <summary>
     /// This is the class that implements the package exposed by this assembly.
