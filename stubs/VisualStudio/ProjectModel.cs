@@ -21,7 +21,7 @@ namespace VisualStudio.Stubs
             FullName = Path.GetFullPath(fullName);
             ProjectItems = new HostProjectItems(this, Path.GetDirectoryName(FullName));
             CodeModel = new HostCodeModel(Path.GetExtension(FullName).Equals(".vbproj", StringComparison.OrdinalIgnoreCase)
-                ? "{B5E9BD33-6D3E-4B5D-925E-8A43B79820B4}" : "{B5E9BD34-6D3E-4B5D-925E-8A43B79820B4}");
+                ? CodeModelLanguageConstants.vsCMLanguageVB : CodeModelLanguageConstants.vsCMLanguageCSharp);
         }
 
         public string FullName { get; }
